@@ -144,10 +144,11 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
                         reloadCounter = 0;
                     }
                     // Exact equality: at 40 ticks (about a second at 40 ticks per second) it loads
-                    // once; loaded then stops this branch.
+                    // once; loaded then stops this branch, and the count starts again for the next reload.
                     if (reloadCounter == 40)
                     {
                         Abstr.loaded = true;
+                        reloadCounter = 0;
                         this.room.PlaySound(SoundID.Gate_Clamp_Lock, firstChunk, false, 1f, 4f);
                         (self.graphicsModule as PlayerGraphics).swallowing = 10;
                         rkt?.Destroy();
