@@ -69,8 +69,8 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
         {
             newContatiner = rCam.ReturnFContainer("Items");
         }
-        // Added in reverse so sprite 1 ends up under sprite 0 in container order.
-        for (int i = sLeaser.sprites.Length - 1; i >= 0; i--)
+        // Added in order so sprite 1 ends up over sprite 0 in container order.
+        for (int i = 0; i < sLeaser.sprites.Length; i++)
         {
             sLeaser.sprites[i].RemoveFromContainer();
             newContatiner.AddChild(sLeaser.sprites[i]);
@@ -330,13 +330,6 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
 
         public void Explode()
         {
-            // Sound, noise and shake run on every call, even after the rocket is gone.
-            this.room.PlaySound(SoundID.Bomb_Explode, this.firstChunk.pos);
-            this.room.InGameNoise(new Noise.InGameNoise(this.firstChunk.pos, 9000f, this, 1f));
-            if (this.room.BeingViewed)
-            {
-                this.room.ScreenMovement(new Vector2?(firstChunk.pos), new Vector2(-facingDir, 0f), 1f);
-            }
             // Already deleted means it has exploded; this stops double explosions when several hit
             // checks fire in one tick.
             if (slatedForDeletetion)
@@ -345,6 +338,13 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
             }
             else
             {
+                // Sound, noise and shake run once, with the explosion.
+                this.room.PlaySound(SoundID.Bomb_Explode, this.firstChunk.pos);
+                this.room.InGameNoise(new Noise.InGameNoise(this.firstChunk.pos, 9000f, this, 1f));
+                if (this.room.BeingViewed)
+                {
+                    this.room.ScreenMovement(new Vector2?(firstChunk.pos), new Vector2(-facingDir, 0f), 1f);
+                }
                 // Effects sit 35% back toward last position, so they are not inside the wall just
                 // hit.
                 Vector2 pos = Vector2.Lerp(this.firstChunk.pos, this.firstChunk.lastPos, 0.35f);

@@ -53,16 +53,18 @@ public class RPGmain : BaseUnityPlugin
     {
         orig(self);
         // Objects of our types that were not created as AbstractRPG (so do not realize) are
-        // replaced by a proper one at the same spot and ID.
+        // replaced by a proper one at the same spot and ID; the plain one leaves the room.
         if (self.realizedObject == null && self.type == RPGLauncherFisob.RPGLauncherType && self is not AbstractRPG)
         {
             var rpg = new AbstractRPG(self.world, self.pos, self.ID);
+            self.Room.RemoveEntity(self);
             self.Room.AddEntity(rpg);
             rpg.RealizeInRoom();
         }
         if (self.realizedObject == null && self.type == RPGLauncherFisob.RPGRocket && self is not AbstractRPG.Rocket)
         {
             var rpg = new AbstractRPG.Rocket(self.world, self.pos, self.ID);
+            self.Room.RemoveEntity(self);
             self.Room.AddEntity(rpg);
             rpg.RealizeInRoom();
         }

@@ -73,6 +73,7 @@ public class AbstractRoom
     }
 
     public void AddEntity(AbstractPhysicalObject entity) => entities.Add(entity);
+    public void RemoveEntity(AbstractPhysicalObject entity) => entities.Remove(entity);
 }
 
 public record struct WorldCoordinate(int room, int x, int y, int abstractNode)

@@ -62,11 +62,12 @@ public class ItemTests
     }
 
     [Fact]
-    public void SpritesFollowTheObjectFlipWithFacingAndShowTheOverlayOnlyWhenLoaded()
+    public void SpritesFollowTheObjectFlipWithFacingAndShowTheOverlayOnTopOnlyWhenLoaded()
     {
         var camera = new RoomCamera(room);
         var launcher = room.Launcher(20);
         var leaser = new RoomCamera.SpriteLeaser(launcher, camera);
+        Assert.Equal(leaser.sprites, camera.ReturnFContainer("Items").children);
         (launcher.Abstr.loaded, launcher.facingDir) = (true, 1);
         leaser.Update(1f, camera, new Vector2(100f, 0f));
         Assert.All(leaser.sprites, sprite => Assert.Equal((launcher.firstChunk.pos.x - 100f, 0.3f), (sprite.x, sprite.scaleX)));
