@@ -64,8 +64,7 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
 
     public virtual void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
     {
-        bool flag = newContatiner == null;
-        if (flag)
+        if (newContatiner == null)
         {
             newContatiner = rCam.ReturnFContainer("Items");
         }
@@ -251,8 +250,7 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
 
         public virtual void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
         {
-            bool flag = newContatiner == null;
-            if (flag)
+            if (newContatiner == null)
             {
                 newContatiner = rCam.ReturnFContainer("Items");
             }
@@ -343,14 +341,13 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
                 this.room.InGameNoise(new Noise.InGameNoise(this.firstChunk.pos, 9000f, this, 1f));
                 if (this.room.BeingViewed)
                 {
-                    this.room.ScreenMovement(new Vector2?(firstChunk.pos), new Vector2(-facingDir, 0f), 1f);
+                    this.room.ScreenMovement(firstChunk.pos, new Vector2(-facingDir, 0f), 1f);
                 }
                 // Effects sit 35% back toward last position, so they are not inside the wall just
                 // hit.
                 Vector2 pos = Vector2.Lerp(this.firstChunk.pos, this.firstChunk.lastPos, 0.35f);
                 this.room.AddObject(new SootMark(this.room, pos, 80f, bigSprite: true));
-                float num = 6f;
-                this.room.AddObject(new Explosion(this.room, this, pos, 7, 250f, 6.2f, num, 280f, 0.25f, this.thrownBy, 0.7f, 160f, 1f));
+                this.room.AddObject(new Explosion(this.room, this, pos, 7, 250f, 6.2f, 6f, 280f, 0.25f, this.thrownBy, 0.7f, 160f, 1f));
                 this.room.AddObject(new Explosion.ExplosionLight(pos, 280f, 1f, 7, UnityEngine.Color.white));
                 this.room.AddObject(new Explosion.ExplosionLight(pos, 230f, 1f, 3, new UnityEngine.Color(1f, 1f, 1f)));
                 this.room.AddObject(new ExplosionSpikes(this.room, pos, 14, 30f, 9f, 7f, 170f, UnityEngine.Color.white));

@@ -33,12 +33,10 @@ internal class RPGLauncherFisob : Fisob
         // old or foreign saves load as unloaded.
         System.Boolean.TryParse(entitySaveData.CustomData, out bool loaded);
 
-        AbstractRPG value = new (world, entitySaveData.Pos, entitySaveData.ID)
-
+        return new AbstractRPG(world, entitySaveData.Pos, entitySaveData.ID)
         {
             loaded = loaded
         };
-        return value;
     }
 
     public override ItemProperties Properties(PhysicalObject forObject)
@@ -61,10 +59,7 @@ internal class RPGLauncherFisob : Fisob
         {
 
             // Position and ID come from the save; the unlock argument is ignored.
-            AbstractRPG.Rocket value = new(world, entitySaveData.Pos, entitySaveData.ID)
-            {
-            };
-            return value;
+            return new AbstractRPG.Rocket(world, entitySaveData.Pos, entitySaveData.ID);
         }
 
         public override ItemProperties Properties(PhysicalObject forObject)

@@ -40,9 +40,8 @@ public class RPGmain : BaseUnityPlugin
     {
         // Scavengers holding a launcher in the first hand fire it instead of throwing; other
         // objects throw as normal.
-        if (self.grasps[0] != null && self.grasps[0].grabbed as RPGLauncher != null)
+        if (self.grasps[0] != null && self.grasps[0].grabbed is RPGLauncher rpg)
         {
-            var rpg = self.grasps[0].grabbed as RPGLauncher;
             rpg.Shoot(self);
         }
         else
@@ -137,7 +136,7 @@ public class RPGmain : BaseUnityPlugin
         }
 
         // Percent chance; 25 means about a quarter of treasuries, 0 never and 100 always.
-        if (UnityEngine.Random.value < ((float)launcherSpawnChance / 100f))
+        if (UnityEngine.Random.value < launcherSpawnChance / 100f)
         {
             int pos = UnityEngine.Random.Range(0, self.tiles.Count);
             AbstractRPG specialObject = new (room.world, room.GetWorldCoordinate(self.tiles[pos]), room.game.GetNewID());
