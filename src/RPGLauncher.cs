@@ -29,7 +29,7 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
         Abstr = abstr;
         
         this.bodyChunks = new BodyChunk[1];
-        this.bodyChunks[0] = new BodyChunk(this, 0, new Vector2(0f, 0f), 10f, 0.35f);
+        this.bodyChunks[0] = new BodyChunk(this, 0, Vector2.zero, 10f, 0.35f);
         this.bodyChunkConnections = new PhysicalObject.BodyChunkConnection[0];
         this.airFriction = 0.999f;
         this.gravity = 0.9f;
@@ -224,7 +224,7 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
             this.Abstr = abstr;
 
             this.bodyChunks = new BodyChunk[1];
-            this.bodyChunks[0] = new BodyChunk(this, 0, new Vector2(0f, 0f), 5f, 0.2f);
+            this.bodyChunks[0] = new BodyChunk(this, 0, Vector2.zero, 5f, 0.2f);
             this.bodyChunkConnections = new PhysicalObject.BodyChunkConnection[0];
             this.airFriction = 0.999f;
             this.gravity = 0.5f;
@@ -349,7 +349,7 @@ public class RPGLauncher : PlayerCarryableItem, IDrawable
                 this.room.AddObject(new SootMark(this.room, pos, 80f, bigSprite: true));
                 this.room.AddObject(new Explosion(this.room, this, pos, 7, 250f, 6.2f, 6f, 280f, 0.25f, this.thrownBy, 0.7f, 160f, 1f));
                 this.room.AddObject(new Explosion.ExplosionLight(pos, 280f, 1f, 7, UnityEngine.Color.white));
-                this.room.AddObject(new Explosion.ExplosionLight(pos, 230f, 1f, 3, new UnityEngine.Color(1f, 1f, 1f)));
+                this.room.AddObject(new Explosion.ExplosionLight(pos, 230f, 1f, 3, UnityEngine.Color.white));
                 this.room.AddObject(new ExplosionSpikes(this.room, pos, 14, 30f, 9f, 7f, 170f, UnityEngine.Color.white));
                 this.room.AddObject(new ShockWave(pos, 330f, 0.045f, 5, false));
                 // Destroy marks slatedForDeletetion, which the check above relies on.
